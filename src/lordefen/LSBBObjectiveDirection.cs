@@ -1,0 +1,17 @@
+namespace lordefen
+{
+	/// <summary>
+	/// Optimization direction.
+	/// </summary>
+	public enum LSBBObjectiveDirection
+	{
+		/// <summary>
+		/// Minimize.
+		/// </summary>
+		Minimize,
+		/// <summary>
+		/// Maximize.
+		/// </summary>
+		Maximize
+	};
+}
