@@ -867,6 +867,32 @@ namespace priletix
         // Thread static exception if exception not throwable from a C# callback
         [ThreadStatic] private static Exception PendingException;
 
+        /// <summary>
+        /// Called by the engine when it reports an error. The managed exception that a callback
+        /// handed to Interrupt comes back through externalData; otherwise the report becomes an
+        /// LSException. Either is thrown once the native call returns.
+        /// </summary>
+        private static void DefaultExceptionHandler(LSErrorCode errCode, string msg, string fileName, string funcName, int lineNo, nint externalData, nint userData)
+        {
+            try
+            {
+                if (externalData != IntPtr.Zero)
+                {
+                    var gcHandle = GCHandle.FromIntPtr(externalData);
+                    PendingException = (Exception)gcHandle.Target;
+                    gcHandle.Free();
+                }
+                else
+                {
+                    PendingException = new LSException((int)errCode, fileName, lineNo, funcName, msg);
+                }
+            }
+            catch (Exception exception)
+            {
+                PendingException = exception;
+            }
+        }
+
         // Shutcut methods
 
         private static void CheckPendingException()

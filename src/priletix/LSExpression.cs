@@ -83,7 +83,7 @@ namespace priletix
             Model.Ls.CheckEnv();
             // This tests the operator, not the value type, so a constant expression of any type
             // qualifies.
-            return EntryPoint.LsExprOperator(Model.Ls.SolverPtr, ExprId) == (int)LSOperator.Constant;
+            return EntryPoint.LsExprOperator(Model.Ls.SolverPtr, ExprId) == (int)LSOperator.Const;
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using priletix.InternalLib;
 using static priletix.EntryPoint;
 
 namespace priletix

@@ -26,6 +26,13 @@ namespace priletix
             Ls = ls;
         }
 
+        internal void CheckSameModel(LSExpression expr)
+        {
+            if (!Equals(expr.Model))
+                throw new LSException((int)LSErrorCode.Api, "LSModel", 0, "CheckSameModel",
+                    "The given expression does not belong to the same PrileTix instance");
+        }
+
         /// <summary>
         /// Allows to retrieve the PrileTix instance associated to this model.
         /// </summary>
@@ -2410,7 +2417,7 @@ namespace priletix
             // error instead. The check runs per dimension as the walk reaches it, so a dimension
             // of length 0 ends the walk before deeper dimensions are checked.
             if (operands.GetLowerBound(dim) != 0)
-                throw new LSException(LSErrorCode.Error, "PrileTix", (int)LSErrorCode.Error,
+                throw new LSException((int)LSErrorCode.Error, "PrileTix", (int)LSErrorCode.Error,
                     "Array", "Arrays with non-zero lowerbounds are not supported.");
 
             for (int i = 0; i < len; i++)
@@ -2486,7 +2493,7 @@ namespace priletix
                 // Anything else ends here. That includes null elements, which match no type test
                 // above, and numeric types that are not converted, such as decimal, short or byte.
                 // When this throws, the array expressions created so far remain in the model.
-                throw new LSException(LSErrorCode.Error, "PrileTix", (int)LSErrorCode.Error,
+                throw new LSException((int)LSErrorCode.Error, "PrileTix", (int)LSErrorCode.Error,
                     "Array", "The given object is not IEnumerable or is not convertible to a PrileTix Array. Only collections of type LSExpression, double, long, int and float are supported.");
             }
         }

@@ -48,7 +48,7 @@ namespace priletix
 		Disjoint = 42,
 		ExternalFunction = 43,
 		Call = 44,
-		LambdaFunction = 45,
+		Lambda = 45,
 		Argument = 46,
 		Range = 47,
 		Contains = 48,

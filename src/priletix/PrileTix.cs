@@ -55,6 +55,26 @@ namespace priletix
             GetParam().SetLogWriter(System.Console.Out);
         }
 
+        /// <summary>
+        /// Frees the native solver, or drops the modeler references that the internal constructor
+        /// took. Any later call throws.
+        /// </summary>
+        public void Dispose()
+        {
+            if (SolverPtr == System.IntPtr.Zero)
+                return;
+            if (HandleModelerPtr != System.IntPtr.Zero)
+            {
+                EntryPoint.LspDecRef(HandleModelerPtr);
+                EntryPoint.LspDecRef(SolverModelerPtr);
+            }
+            else
+            {
+                EntryPoint.LsDeleteSolver(SolverPtr);
+            }
+            SolverPtr = System.IntPtr.Zero;
+        }
+
         public LSState GetState()
         {
             CheckEnv();

@@ -37,7 +37,7 @@ public class LSNativeContext
 	public bool IsBool(int pos)
 	{
 		Ls.CheckEnv();
-		return EntryPoint.BufferType(this.Buffer, pos) == 1;
+		return EntryPoint.LsBufferType(this.Buffer, pos) == 1;
 	}
 
 	/**
@@ -48,7 +48,7 @@ public class LSNativeContext
 		Ls.CheckEnv();
 		// Type code 1 (bool) also counts as an integer here, so a bool argument passes IsInt and
 		// can be read with GetIntValue.
-		return EntryPoint.BufferType(this.Buffer, pos) == 2 || EntryPoint.BufferType(this.Buffer, pos) == 1;
+		return EntryPoint.LsBufferType(this.Buffer, pos) == 2 || EntryPoint.LsBufferType(this.Buffer, pos) == 1;
 	}
 
 	/**
@@ -57,7 +57,7 @@ public class LSNativeContext
 	public bool IsDouble(int pos)
 	{
 		Ls.CheckEnv();
-		return EntryPoint.BufferType(this.Buffer, pos) == 4;
+		return EntryPoint.LsBufferType(this.Buffer, pos) == 4;
 	}
 
 	/**
@@ -66,7 +66,7 @@ public class LSNativeContext
 	public bool IsCollection(int pos)
 	{
 		Ls.CheckEnv();
-		return EntryPoint.BufferType(this.Buffer, pos) == 16;
+		return EntryPoint.LsBufferType(this.Buffer, pos) == 16;
 	}
 
 	/**
@@ -75,7 +75,7 @@ public class LSNativeContext
 	public bool IsArray(int pos)
 	{
 		Ls.CheckEnv();
-		return EntryPoint.BufferType(this.Buffer, pos) == 8;
+		return EntryPoint.LsBufferType(this.Buffer, pos) == 8;
 	}
 
 	/**
@@ -84,7 +84,7 @@ public class LSNativeContext
 	public long GetIntValue(int pos)
 	{
 		Ls.CheckEnv();
-		return EntryPoint.BufferGetInt(this.Buffer, pos);
+		return EntryPoint.LsBufferGetInt(this.Buffer, pos);
 	}
 
 	/**
@@ -93,7 +93,7 @@ public class LSNativeContext
 	public double GetDoubleValue(int pos)
 	{
 		Ls.CheckEnv();
-		return EntryPoint.BufferGetDouble(this.Buffer, pos);
+		return EntryPoint.LsBufferGetDouble(this.Buffer, pos);
 	}
 
 	/**
@@ -104,8 +104,8 @@ public class LSNativeContext
 		Ls.CheckEnv();
 		// The type is checked before the nested buffer is read, so a wrong type code fails here
 		// instead of building a wrapper over the wrong kind of argument.
-		EntryPoint.CheckBufferType(this.Buffer, pos, 16);
-		return new LSCollection(Ls, EntryPoint.BufferGetBuffer(this.Buffer, pos));
+		EntryPoint.LsCheckBufferType(this.Buffer, pos, 16);
+		return new LSCollection(Ls, EntryPoint.LsBufferGetBuffer(this.Buffer, pos));
 	}
 
 	/**
@@ -114,8 +114,8 @@ public class LSNativeContext
 	public LSArray GetArrayValue(int pos)
 	{
 		Ls.CheckEnv();
-		EntryPoint.CheckBufferType(this.Buffer, pos, 8);
-		return new LSArray(Ls, EntryPoint.BufferGetBuffer(this.Buffer, pos));
+		EntryPoint.LsCheckBufferType(this.Buffer, pos, 8);
+		return new LSArray(Ls, EntryPoint.LsBufferGetBuffer(this.Buffer, pos));
 	}
 
 	/**
@@ -124,21 +124,21 @@ public class LSNativeContext
 	public int Count()
 	{	
 		Ls.CheckEnv();
-		return EntryPoint.BufferCount(this.Buffer);
+		return EntryPoint.LsBufferCount(this.Buffer);
 	}
 }
 
 /* delegate for a custom LSExpression */
-public delegate LSExpression LSFunction(LSExpression[] arguments);
+public delegate LSExpression LSLambdaFunction(LSExpression[] arguments);
 
 /* delegate for a custom LSExpression */
-public delegate LSExpression LSFunction0();
+public delegate LSExpression LSLambdaFunction0();
 
-public delegate LSExpression LSFunction1(LSExpression a);
+public delegate LSExpression LSLambdaFunction1(LSExpression a);
 
-public delegate LSExpression LSFunction2(LSExpression a, LSExpression b);
+public delegate LSExpression LSLambdaFunction2(LSExpression a, LSExpression b);
 
-public delegate LSExpression LSFunction3(LSExpression a, LSExpression b, LSExpression c);
+public delegate LSExpression LSLambdaFunction3(LSExpression a, LSExpression b, LSExpression c);
 
 /* delegate for a native function. */
 public delegate double LSNativeFunction(LSNativeContext context);

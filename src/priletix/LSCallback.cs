@@ -1,0 +1,4 @@
+namespace priletix
+{
+    public delegate void LSCallback(PrileTix ls, LSCallbackType type);
+}

@@ -1,0 +1,10 @@
+namespace priletix
+{
+    public enum LSCallbackType
+    {
+        PhaseStarted,
+        PhaseEnded,
+        Display,
+        Ticked
+    };
+}

@@ -1,0 +1,4 @@
+namespace priletix
+{
+    public delegate double LSDoubleExternalFunction(LSExternalArgumentValues argumentValues);
+}

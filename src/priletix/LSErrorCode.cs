@@ -1,0 +1,15 @@
+namespace priletix
+{
+    public enum LSErrorCode
+    {
+        Api,
+        File,
+        Model,
+        Callback,
+        License,
+        Solver,
+        Internal,
+        Modeler,
+        Error
+    };
+}

@@ -1,0 +1,4 @@
+namespace priletix
+{
+    public delegate long[] LSIntArrayExternalFunction(LSExternalArgumentValues argumentValues);
+}

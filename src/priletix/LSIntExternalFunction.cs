@@ -1,0 +1,4 @@
+namespace priletix
+{
+    public delegate long LSIntExternalFunction(LSExternalArgumentValues argumentValues);
+}

@@ -1,0 +1,10 @@
+namespace priletix
+{
+    public enum LSSolutionStatus
+    {
+        Inconsistent,
+        Infeasible,
+        Feasible,
+        Optimal
+    };
+}

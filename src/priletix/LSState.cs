@@ -1,0 +1,10 @@
+namespace priletix
+{
+    public enum LSState
+    {
+        Modeling,
+        Running,
+        Paused,
+        Stopped
+    };
+}
