@@ -169,6 +169,18 @@ namespace tests
         }
 
         [Fact]
+        public void P12_VersionAndLicenseAreReadBack()
+        {
+            Assert.Equal((13, 0, 130), (LSVersion.MajorVersionNumber, LSVersion.MinorVersionNumber, LSVersion.VersionCode));
+            Assert.Equal("13.0", LSVersion.Version);
+            Assert.True(LSVersion.BuildDate > 0);
+            Assert.NotEmpty(LSVersion.Platform + LSVersion.Copyright + LSVersion.Info);
+            LSVersion.LicensePath = "/tmp/license.dat";
+            LSVersion.LicenseContent = "key é";
+            Assert.Equal(("/tmp/license.dat", "key é"), (LSVersion.LicensePath, LSVersion.LicenseContent));
+        }
+
+        [Fact]
         public void P14_IntervalsCountContainEnumerateAndCompare()
         {
             var i = new LSInterval(2, 5);
