@@ -112,8 +112,7 @@ namespace priletix
         {
             CheckEnv();
             EntryPoint.LsComputeIis(SolverPtr);
-            // Passes the cached model field, which is still null if GetModel was never called.
-            return new LSInconsistency(model);
+            return new LSInconsistency(GetModel());
         }
 
         public void Stop()

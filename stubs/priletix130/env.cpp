@@ -102,7 +102,8 @@ void ls_save_environment(Solver* s, const char* filename)
     for (int c : s->constraints)
         out << "constraint " << c << "\n";
     for (auto& o : s->objectives)
-        out << "objective " << o.expr << " " << o.dir << "\n";
+        out << "objective " << o.expr << " " << o.dir << " " << o.thresholdSet << " " << o.thresholdInt << " "
+            << o.ithreshold << " " << o.dthreshold << "\n";
     for (auto& [name, a] : s->params.m) {
         out << "param " << a.kind << " " << escape(name) << "\n";
         out << "value " << a.i << " " << a.d << " " << escape(a.s) << "\n";
@@ -164,6 +165,8 @@ void ls_load_environment(Solver* s, const char* filename)
             line >> id >> dir;
             ok = valid(id);
             loaded.objectives.push_back(Objective{id, dir});
+            Objective& o = loaded.objectives.back();
+            line >> o.thresholdSet >> o.thresholdInt >> o.ithreshold >> o.dthreshold;
         } else if (word == "param") {
             Attr a;
             line >> a.kind;
