@@ -60,6 +60,7 @@ namespace tests
                     p.SetVerbosity(0);
                     p.SetSeed(7);
                     p.SetIterationLimit(300);
+                    p.SetAdvancedParam("ratio", double.NegativeInfinity);
                     LSModel m = ls.GetModel();
                     LSExpression x = m.Int(0, 9), f = m.Float(0.1, 2.5);
                     x.SetName("x\nline");
@@ -75,6 +76,7 @@ namespace tests
                 LSModel lm = loaded.GetModel();
                 LSParam lp = loaded.GetParam();
                 Assert.Equal((7, 300L, 0), (lp.GetSeed(), lp.GetIterationLimit(), lp.GetVerbosity()));
+                Assert.Equal(double.NegativeInfinity, lp.GetAdvancedParam("ratio", 0.0));
                 Assert.True(lm.IsClosed());
                 Assert.Equal((2, 1, 1), (lm.GetNbDecisions(), lm.GetNbConstraints(), lm.GetNbObjectives()));
                 Assert.Equal((LSObjectiveDirection.Maximize, 12.5), (lm.GetObjectiveDirection(0), lp.GetDoubleObjectiveThreshold(0)));

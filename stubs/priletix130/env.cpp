@@ -4,6 +4,7 @@
 #include "stub.h"
 
 #include <cstdio>
+#include <cstdlib>
 #include <fstream>
 #include <sstream>
 
@@ -21,6 +22,17 @@ static std::string unescape(const std::string& text)
     for (size_t k = 0; k < text.size(); k++)
         r += text[k] == '\\' && k + 1 < text.size() ? (++k, text[k] == 'n' ? '\n' : text[k]) : text[k];
     return r;
+}
+
+// Reads a double as written, inf and nan included.
+static void readDouble(std::istream& in, double& d)
+{
+    std::string text;
+    char* end = nullptr;
+    if (in >> text)
+        d = strtod(text.c_str(), &end);
+    if (!end || *end)
+        in.setstate(std::ios::failbit);
 }
 
 static std::string rest(std::istringstream& line)
@@ -138,7 +150,7 @@ void ls_load_environment(Solver* s, const char* filename)
             size_t nb = 0;
             line >> e.op >> e.subtype >> kind;
             e.isDouble = kind == "d";
-            if (e.isDouble) line >> e.dval;
+            if (e.isDouble) readDouble(line, e.dval);
             else line >> e.ival;
             line >> nb;
             e.ops.resize(nb);
@@ -166,7 +178,8 @@ void ls_load_environment(Solver* s, const char* filename)
             ok = valid(id);
             loaded.objectives.push_back(Objective{id, dir});
             Objective& o = loaded.objectives.back();
-            line >> o.thresholdSet >> o.thresholdInt >> o.ithreshold >> o.dthreshold;
+            line >> o.thresholdSet >> o.thresholdInt >> o.ithreshold;
+            readDouble(line, o.dthreshold);
         } else if (word == "param") {
             Attr a;
             line >> a.kind;
@@ -174,7 +187,9 @@ void ls_load_environment(Solver* s, const char* filename)
             std::string values;
             ok = std::getline(in, values) && values.rfind("value ", 0) == 0;
             std::istringstream v(values.substr(ok ? 6 : 0));
-            v >> a.i >> a.d;
+            v >> a.i;
+            readDouble(v, a.d);
+            ok = ok && !v.fail();
             a.s = rest(v);
             lineNo++;
             loaded.params.m[name] = a;
@@ -202,6 +217,7 @@ void ls_load_environment(Solver* s, const char* filename)
     s->constraints = std::move(loaded.constraints);
     s->objectives = std::move(loaded.objectives);
     s->params = std::move(loaded.params);
+    s->iis.clear();
     s->sol.a = Assignment();
     if (closed)
         closeModel(s, func);
