@@ -362,7 +362,7 @@ static bool runPhase(Run& r, i64 iterationLimit, double timeLimit)
             a.vals[d].i = s->exprs[d].op == O_BOOL ? 0 : intOperand(s, d, 0);
         }
         if (k == s->decisions.size())
-            return true;
+            return !s->evaluationLimitReached;   // an assignment past the limit was not evaluated
     }
 }
 
@@ -424,7 +424,10 @@ static bool typed(Solver* s, int id, int types, const char* func)
 static Value valueOf(Solution* sol, int id)
 {
     RunGuard guard(sol->s);
-    return evaluate(sol->s, sol->a, id);
+    Value v = evaluate(sol->s, sol->a, id);
+    if (sol->s->interrupted)   // a managed function threw: keep none of the values computed
+        resetMemo(sol->s, sol->a);
+    return v;
 }
 
 static bool feasible(Solution* sol)
