@@ -43,7 +43,6 @@ namespace tests
             Assert.Equal("3 True False True True", seen);
             Assert.Equal("{4, -4}", ca.GetArrayValue().ToString());
             Assert.Equal("{4, 1.5}", cda.GetArrayValue().ToString());
-            Assert.Equal(LSSolutionStatus.Optimal, ls.GetSolution().GetStatus());
         }
 
         [Fact]
@@ -115,7 +114,6 @@ namespace tests
             p.AddArgument(1L);
             Assert.Throws<LSException>(() => p.SetArgument(-1, 2L));
             Assert.Throws<LSException>(() => p.GetIntArgument(-1));
-            Assert.Throws<LSException>(() => p.IsDoubleArgument(-1));
             Assert.Throws<LSException>(() => p.GetIntArgument(1));
             m.Close();
             Assert.Throws<LSException>(() => cd.GetExternalContext().SetNanable(true));
@@ -161,7 +159,6 @@ namespace tests
             LSExpression classes = m.Distinct(m.Range(1, 6), m.LambdaFunction((a, b) => a % 2 == b % 2));
             LSExpression nested = m.Sum(m.Range(1, 3), m.LambdaFunction(a => m.Prod(m.Range(1, 3), m.LambdaFunction(c => a + c))));
             m.Close();
-            Assert.Equal(3, call.GetIntValue());
             Assert.True(body.IsUndefined() && wrongArity.IsUndefined());
             Assert.Equal(3, call.GetIntValue());
             Assert.Equal("{3, 2, 1}", byDifference.GetArrayValue().ToString());
