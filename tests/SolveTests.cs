@@ -40,6 +40,13 @@ namespace tests
             Assert.Equal(new long[] { 0, 1, 0, 1 }, Enumerable.Range(0, 4).Select(k => chosen.GetArrayValue().GetIntValue(k)));
             Assert.True(chosen.GetArrayValue().IsBool(0));
 
+            using (var other = Quiet())
+            {
+                other.GetModel().Close();
+                other.Solve();
+            }
+            Assert.Equal(LSSolutionStatus.Optimal, solution.GetStatus());
+
             solution.Clear();
             Assert.Equal((0L, LSSolutionStatus.Feasible), (value.GetValue(), solution.GetStatus()));
             Assert.True(ratio.IsUndefined());

@@ -442,8 +442,6 @@ static bool feasible(Solution* sol)
     return true;
 }
 
-static int provenObjectives = 0;
-
 static Objective* boundOf(Solution* sol, int pos, int type, const char* func)
 {
     Solver* s = sol->s;
@@ -456,7 +454,7 @@ static Objective* boundOf(Solution* sol, int pos, int type, const char* func)
     return typed(s, s->objectives[pos].expr, type, func) ? &s->objectives[pos] : nullptr;
 }
 
-static bool provenAt(Solution* sol, int pos) { return sol->proven && pos < provenObjectives && feasible(sol); }
+static bool provenAt(Solution* sol, int pos) { return sol->proven && pos < sol->provenObjectives && feasible(sol); }
 
 // A decision that the caller sets, with the operator it must have.
 static bool settable(Solution* sol, int id, bool ok, const char* func)
@@ -530,7 +528,8 @@ void ls_solve(Solver* s)
         setAttr(phases[0], "enabled", A_BOOL, 1);
     }
     bool proven = false;
-    provenObjectives = 0;
+    s->sol.provenObjectives = 0;
+    s->sol.proven = false;
     for (size_t k = 0; k < phases.size() && !s->stopRequested && !s->interrupted; k++) {
         Attrs& p = phases[k];
         if (!attrLong(p, "enabled"))
@@ -546,7 +545,7 @@ void ls_solve(Solver* s)
         logLine(r, "Phase " + std::to_string(k) + ": " + progress(r));
         if (runPhase(r, iterationLimit, timeLimit)) {
             proven = true;
-            provenObjectives = std::max(provenObjectives, r.nobj);
+            s->sol.provenObjectives = std::max(s->sol.provenObjectives, r.nobj);
         }
         fire(s, CB_PHASE_ENDED);
     }
@@ -568,7 +567,7 @@ int ls_solution_status(Solution* sol)
         return 1;
     bool ok = feasible(sol);
     if (sol->proven)
-        return !ok ? 0 : provenObjectives == (int)s->objectives.size() ? 3 : 2;
+        return !ok ? 0 : sol->provenObjectives == (int)s->objectives.size() ? 3 : 2;
     return ok ? 2 : 1;
 }
 

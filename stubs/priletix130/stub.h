@@ -106,6 +106,7 @@ struct Solution {
     Solver* s = nullptr;
     Assignment a;
     bool proven = false;     // the last solve proved its result (enumeration)
+    int provenObjectives = 0;  // for that many objectives
 };
 
 struct Phase { Attrs attrs; };
