@@ -213,6 +213,7 @@ void ls_load_environment(Solver* s, const char* filename)
                 return;
             }
     s->exprs = std::move(loaded.exprs);
+    s->typeGeneration++;
     s->names = std::move(loaded.names);
     s->constraints = std::move(loaded.constraints);
     s->objectives = std::move(loaded.objectives);

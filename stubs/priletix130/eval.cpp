@@ -128,7 +128,7 @@ static int join(int a, int b)
     return a ? a : b;
 }
 
-static int typeOf(Solver* s, int id, int depth);
+static int typeOf(Solver* s, int id);
 
 // Type of the values reached from expression id through k indices.
 static int leafType(Solver* s, int id, int k, int depth)
@@ -137,13 +137,13 @@ static int leafType(Solver* s, int id, int k, int depth)
         return T_INT;
     Expr& e = s->exprs[id];
     if (k == 0)
-        return typeOf(s, id, depth + 1);
-    int t = typeOf(s, id, depth + 1);
+        return typeOf(s, id);
+    int t = typeOf(s, id);
     if (t == T_COLL)
         return T_INT;
     switch (e.op) {
     case O_ARRAY:
-        if (e.ops.size() >= 2 && typeOf(s, e.ops[1], depth + 1) == T_FUNC)
+        if (e.ops.size() >= 2 && typeOf(s, e.ops[1]) == T_FUNC)
             return k == 1 ? leafType(s, e.ops[1], 1, depth + 1) : T_INT;
         t = 0;
         for (int o : e.ops)
@@ -156,7 +156,7 @@ static int leafType(Solver* s, int id, int k, int depth)
     case O_AT:
         return e.ops.empty() ? T_INT : leafType(s, e.ops[0], k + (int)e.ops.size() - 1, depth + 1);
     case O_LAMBDA:
-        return e.ops.empty() ? T_INT : typeOf(s, e.ops.back(), depth + 1);
+        return e.ops.empty() ? T_INT : typeOf(s, e.ops.back());
     case O_CALL:
         if (!e.ops.empty() && s->exprs[e.ops[0]].op == O_EXTFUNC)
             return s->exprs[e.ops[0]].subtype == F_DOUBLE_ARRAY ? T_FLOAT : T_INT;
@@ -167,10 +167,8 @@ static int leafType(Solver* s, int id, int k, int depth)
     return T_INT;
 }
 
-static int typeOf(Solver* s, int id, int depth)
+static int computeType(Solver* s, int id)
 {
-    if (depth > 200)
-        return T_INT;
     Expr& e = s->exprs[id];
     switch (e.op) {
     case O_BOOL: case O_EQ: case O_NEQ: case O_GEQ: case O_LEQ: case O_GT: case O_LT: case O_NOT: case O_AND:
@@ -190,10 +188,10 @@ static int typeOf(Solver* s, int id, int depth)
     case O_LAMBDA: case O_EXTFUNC:
         return T_FUNC;
     case O_AT:
-        return e.ops.empty() ? T_INT : leafType(s, e.ops[0], (int)e.ops.size() - 1, depth + 1);
+        return e.ops.empty() ? T_INT : leafType(s, e.ops[0], (int)e.ops.size() - 1, 0);
     case O_IF:
         if (e.ops.size() == 3) {
-            int a = typeOf(s, e.ops[1], depth + 1), b = typeOf(s, e.ops[2], depth + 1);
+            int a = typeOf(s, e.ops[1]), b = typeOf(s, e.ops[2]);
             return a <= T_FLOAT && b <= T_FLOAT ? join(a, b) : a;
         }
         return T_INT;
@@ -203,14 +201,14 @@ static int typeOf(Solver* s, int id, int depth)
         Expr& f = s->exprs[e.ops[0]];
         if (f.op == O_EXTFUNC)
             return f.subtype == F_INT ? T_INT : f.subtype == F_DOUBLE ? T_FLOAT : T_ARRAY;
-        return f.op == O_LAMBDA && !f.ops.empty() ? typeOf(s, f.ops.back(), depth + 1) : T_INT;
+        return f.op == O_LAMBDA && !f.ops.empty() ? typeOf(s, f.ops.back()) : T_INT;
     }
     case O_SUM: case O_SUB: case O_PROD: case O_MIN: case O_MAX: case O_ABS: case O_DIST: case O_SCALAR: {
         int t = T_INT;
         for (int o : e.ops) {
-            int ot = typeOf(s, o, depth + 1);
+            int ot = typeOf(s, o);
             if (ot == T_ARRAY || ot == T_FUNC)
-                ot = leafType(s, o, 1, depth + 1);
+                ot = leafType(s, o, 1, 0);
             t = join(t, ot == T_FLOAT ? T_FLOAT : T_INT);
         }
         return t;
@@ -219,7 +217,21 @@ static int typeOf(Solver* s, int id, int depth)
     return T_INT;
 }
 
-int exprType(Solver* s, int id) { return typeOf(s, id, 0); }
+// Types are kept until an operand changes; a cycle met while modeling reads as Int.
+static int typeOf(Solver* s, int id)
+{
+    if (s->typeMemo.size() <= (size_t)id)
+        s->typeMemo.resize(s->exprs.size(), {0, 0});
+    auto& memo = s->typeMemo[id];
+    if (memo.first != s->typeGeneration) {
+        memo = {s->typeGeneration, T_INT};
+        int type = computeType(s, id);
+        s->typeMemo[id] = {s->typeGeneration, type};
+    }
+    return s->typeMemo[id].second;
+}
+
+int exprType(Solver* s, int id) { return typeOf(s, id); }
 
 // Static information taken at close.
 void prepare(Solver* s)

@@ -144,6 +144,7 @@ static bool addOperand(Solver* s, int id, int operand, const char* func)
     if (!modeling(s, func) || !checkIndex(s, id, func) || !checkIndex(s, operand, func))
         return false;
     s->exprs[id].ops.push_back(operand);
+    s->typeGeneration++;
     return true;
 }
 
@@ -528,9 +529,10 @@ void ls_expr_set_operand(Solver* s, int id, int pos, int operand)
     const char* func = "ls_expr_set_operand";
     if (!modeling(s, func) || !checkIndex(s, id, func) || !checkIndex(s, operand, func))
         return;
-    if (pos >= 0 && pos < (int)s->exprs[id].ops.size())
+    if (pos >= 0 && pos < (int)s->exprs[id].ops.size()) {
         s->exprs[id].ops[pos] = operand;
-    else
+        s->typeGeneration++;
+    } else
         report(E_API, "Operand index " + std::to_string(pos) + " out of range", func);
 }
 

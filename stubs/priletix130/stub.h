@@ -118,6 +118,8 @@ struct Solver {
     std::vector<int> constraints;
     std::vector<Objective> objectives;
     std::map<std::string, int> names;
+    std::vector<std::pair<unsigned, int>> typeMemo;   // (generation, type) of each expression
+    unsigned typeGeneration = 1;                      // bumped when an operand changes
     int state = S_MODELING;
     Attrs params, stats;
     std::vector<std::unique_ptr<Phase>> phases;
