@@ -457,16 +457,16 @@ static Objective* boundOf(Solution* sol, int pos, int type, const char* func)
 static bool provenAt(Solution* sol, int pos) { return sol->proven && pos < sol->provenObjectives && feasible(sol); }
 
 // A decision that the caller sets, with the operator it must have.
-static bool settable(Solution* sol, int id, bool ok, const char* func)
+static bool settable(Solution* sol, int id, std::initializer_list<int> ops, const char* func)
 {
     Solver* s = sol->s;
     if (!checkState(s, s->state == S_STOPPED, func) || !checkIndex(s, id, func))
         return false;
-    if (!decisionOp(s->exprs[id].op) || !ok) {
-        report(E_API, "Expression " + label(s, id) + " is not a decision of this kind", func);
-        return false;
-    }
-    return true;
+    for (int op : ops)
+        if (s->exprs[id].op == op)
+            return true;
+    report(E_API, "Expression " + label(s, id) + " is not a decision of this kind", func);
+    return false;
 }
 
 static void changed(Solution* sol)
@@ -658,7 +658,7 @@ void ls_solution_set_double_value(Solution* sol, int id, double value)
 {
     const char* func = "ls_solution_set_double_value";
     Solver* s = sol->s;
-    if (!settable(sol, id, id >= 0 && id < (int)s->exprs.size() && s->exprs[id].op == O_FLOAT, func))
+    if (!settable(sol, id, {O_FLOAT}, func))
         return;
     if (!(value >= doubleOperand(s, id, 0) && value <= doubleOperand(s, id, 1)))
         return outOfDomain(s, id, func);
@@ -670,9 +670,7 @@ void ls_solution_set_int_value(Solution* sol, int id, i64 value)
 {
     const char* func = "ls_solution_set_int_value";
     Solver* s = sol->s;
-    if (!settable(sol, id, id >= 0 && id < (int)s->exprs.size() &&
-                               (s->exprs[id].op == O_BOOL || s->exprs[id].op == O_INT || s->exprs[id].op == O_FLOAT),
-                  func))
+    if (!settable(sol, id, {O_BOOL, O_INT, O_FLOAT}, func))
         return;
     int op = s->exprs[id].op;
     if (op == O_FLOAT)
@@ -687,7 +685,7 @@ void ls_solution_set_interval_value(Solution* sol, int id, Interval value)
 {
     const char* func = "ls_solution_set_interval_value";
     Solver* s = sol->s;
-    if (!settable(sol, id, id >= 0 && id < (int)s->exprs.size() && s->exprs[id].op == O_INTERVAL, func))
+    if (!settable(sol, id, {O_INTERVAL}, func))
         return;
     if (value.start <= value.end && (value.start < intOperand(s, id, 0) || value.end > intOperand(s, id, 1)))
         return outOfDomain(s, id, func);
@@ -697,8 +695,7 @@ void ls_solution_set_interval_value(Solution* sol, int id, Interval value)
 
 void ls_solution_collection_clear(Solution* sol, int id)
 {
-    Solver* s = sol->s;
-    if (!settable(sol, id, id >= 0 && id < (int)s->exprs.size() && (s->exprs[id].op == O_LIST || s->exprs[id].op == O_SET), "ls_solution_collection_clear"))
+    if (!settable(sol, id, {O_LIST, O_SET}, "ls_solution_collection_clear"))
         return;
     sol->a.vals[id].buf->items.clear();
     changed(sol);
@@ -708,7 +705,7 @@ void ls_solution_collection_add(Solution* sol, int id, i64 value)
 {
     const char* func = "ls_solution_collection_add";
     Solver* s = sol->s;
-    if (!settable(sol, id, id >= 0 && id < (int)s->exprs.size() && (s->exprs[id].op == O_LIST || s->exprs[id].op == O_SET), func))
+    if (!settable(sol, id, {O_LIST, O_SET}, func))
         return;
     Buffer* b = sol->a.vals[id].buf.get();
     bool present = false;
