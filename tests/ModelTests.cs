@@ -189,7 +189,7 @@ namespace tests
             Assert.Equal(new long[] { 2, 3, 4 }, new List<long>(i));
             Assert.Equal("[2, 5)", i.ToString());
             Assert.True(i == new LSInterval(2, 5) && i != new LSInterval(2, 6));
-            Assert.True(new LSInterval(2, 2).IsDegenerate());
+            Assert.True(new LSInterval(2, 3).IsDegenerate() && !new LSInterval(2, 2).IsDegenerate());
 
             var v = new LSInterval(5, 3);
             Assert.True(v.IsVoid() && v == LSInterval.Void && v.GetHashCode() == LSInterval.Void.GetHashCode());

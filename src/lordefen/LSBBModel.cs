@@ -51,6 +51,7 @@ namespace lordefen
 
         public LSBBEvaluationPoint CreateEvaluationPoint(LSBBExpression expr) {
             Ls.CheckEnv();
+            CheckCompat(expr);
             return new LSBBEvaluationPoint(this, LordeFenIM.bb_create_evaluation_point(Ls.BBsolver, expr.exprId));
         }
 

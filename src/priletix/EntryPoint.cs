@@ -410,6 +410,7 @@ namespace priletix
             internal static extern int LsBufferType(nint buffer, int pos);
 
             [DllImport(EntryPoint.LIBRARY_NAME, EntryPoint = "ls_buffer_is_undefined", CallingConvention = CallingConvention.Cdecl)]
+            [return: MarshalAs(UnmanagedType.I1)]
             internal static extern bool LsBufferIsUndefined(nint buffer, int pos);
 
             [DllImport(EntryPoint.LIBRARY_NAME, EntryPoint = "ls_buffer_get_int", CallingConvention = CallingConvention.Cdecl)]

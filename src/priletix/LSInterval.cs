@@ -41,7 +41,7 @@ namespace priletix
 		/// </summary>
 		public bool IsDegenerate()
 		{
-			return start == end;
+			return end - start == 1;
 		}
 
 		/// <summary>

@@ -735,7 +735,7 @@ int ls_buffer_type(Buffer* b, int pos)
     return v ? v->type : 0;
 }
 
-int ls_buffer_is_undefined(Buffer* b, int pos)
+bool ls_buffer_is_undefined(Buffer* b, int pos)
 {
     const Value* v = item(b, pos, ~0, "ls_buffer_is_undefined");
     return v && v->undef;
