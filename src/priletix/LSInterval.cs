@@ -41,7 +41,7 @@ namespace priletix
 		/// </summary>
 		public bool IsDegenerate()
 		{
-			return end - start == 1;
+			return Count() == 1;
 		}
 
 		/// <summary>
